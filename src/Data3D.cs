@@ -2236,7 +2236,7 @@ unsafe class Data3D
         double[] rt = null;
         fileName = System.Windows.Forms.Application.ExecutablePath;
 
-        fileName = fileName.Substring(0, fileName.LastIndexOf("\\")) + "\\STCTable\\";
+        fileName = fileName.Substring(0, fileName.LastIndexOf(Path.DirectorySeparatorChar)) + Path.DirectorySeparatorChar + "STCTable" + Path.DirectorySeparatorChar;
         int i, j;
         switch (type)
         {
@@ -2297,17 +2297,17 @@ unsafe class Data3D
         String[] files = null;
         BinaryReader Br;
         fileName = System.Windows.Forms.Application.ExecutablePath;
-        fileName = fileName.Substring(0, fileName.LastIndexOf("\\")) + "\\DepthTable\\";
+        fileName = fileName.Substring(0, fileName.LastIndexOf(Path.DirectorySeparatorChar)) + Path.DirectorySeparatorChar + "DepthTable" + Path.DirectorySeparatorChar;
         switch (type)
         {
             case 1:		//95A
-                fileName = fileName + "95A\\";
+                fileName = fileName + "95A" + Path.DirectorySeparatorChar;
                 break;
             case 2:		//95B
-                fileName = fileName + "95B\\";
+                fileName = fileName + "95B" + Path.DirectorySeparatorChar;
                 break;
             case 3:		//70B
-                fileName = fileName + "105\\";
+                fileName = fileName + "105" + Path.DirectorySeparatorChar;
                 break;
             default:
                 return rt;
@@ -2369,15 +2369,15 @@ unsafe class Data3D
         msgTable = new String[2, mLen];
 
         fileName = System.Windows.Forms.Application.ExecutablePath;
-        fileName = fileName.Substring(0, fileName.LastIndexOf("\\"));
+        fileName = fileName.Substring(0, fileName.LastIndexOf(Path.DirectorySeparatorChar));
 
         if (Thread.CurrentThread.CurrentCulture.Name.CompareTo("ja-JP") == 0)
         {
-            fileName = fileName + "\\Jp.dat";
+            fileName = fileName + Path.DirectorySeparatorChar + "Jp.dat";
         }
         else
         {
-            fileName = fileName + "\\En.dat";
+            fileName = fileName + Path.DirectorySeparatorChar + "En.dat";
         }
 
         try

@@ -1,7 +1,7 @@
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 
-unsafe class Module1
+unsafe partial class Module1
 {
     [DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl)]
     public static extern void* calloc(uint num, uint size);

@@ -3698,13 +3698,13 @@ namespace Radar3D_Light
 			str = System.Windows.Forms.Application.ExecutablePath;
 			// The manual PDF sits beside the executable. The folder is everything before the last
 			// backslash, and the file's language follows the UI culture.
-			str = str.Substring(0, str.LastIndexOf("\\"));
+			str = str.Substring(0, str.LastIndexOf(Path.DirectorySeparatorChar));
 			
 			if(Thread.CurrentThread.CurrentCulture.Name.CompareTo("ja-JP") == 0)
 			{
-				str = str + "\\Manual_Jp.pdf";
+				str = str + Path.DirectorySeparatorChar + "Manual_Jp.pdf";
 			} else {
-				str = str + "\\Manual_En.pdf";
+				str = str + Path.DirectorySeparatorChar + "Manual_En.pdf";
 			}
 			// Process.Start opens the PDF with the program associated with it, and throws when the
 			// file or an associated program is missing.
@@ -3720,12 +3720,12 @@ namespace Radar3D_Light
 		{
 			String str;
 			str = System.Windows.Forms.Application.ExecutablePath;
-			str = str.Substring(0,str.LastIndexOf("\\"));
+			str = str.Substring(0,str.LastIndexOf(Path.DirectorySeparatorChar));
 			if(Thread.CurrentThread.CurrentCulture.Name.CompareTo("ja-JP") == 0)
 			{
-				str = str + "\\sManual_Jp.pdf";
+				str = str + Path.DirectorySeparatorChar + "sManual_Jp.pdf";
 			} else {
-				str = str + "\\sManual_En.pdf";
+				str = str + Path.DirectorySeparatorChar + "sManual_En.pdf";
 			}
 			Process.Start(str);
 		}
