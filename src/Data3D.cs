@@ -1131,6 +1131,7 @@ unsafe class Data3D
                 for (i = 0; i < VCount; i++)
                 {
                     buf1[i] = ReadHSData(wf[num1 + i]); 	//垂直データ読み込み
+                    if (buf1[i] == null) return -1;
                 }
             }
 
@@ -1140,6 +1141,7 @@ unsafe class Data3D
                 for (i = 0; i < HCount; i++)
                 {
                     buf2[i] = ReadHSData(wf[VCount + num1 + i]);	//水平データ読み込み
+                    if (buf2[i] == null) return -1;
                 }
             }
 
