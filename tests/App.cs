@@ -24,11 +24,12 @@ static class App
 
 	public static object Call(object o, string method, params object[] args)
 	{
-		if (args.Length == 0) args = new object[] { null, EventArgs.Empty };
 		for (Type t = o.GetType(); t != null; t = t.BaseType)
 		{
 			MethodInfo m = t.GetMethod(method, Any | BindingFlags.DeclaredOnly);
-			if (m != null) return m.Invoke(o, args);
+			if (m == null) continue;
+			if (args.Length == 0 && m.GetParameters().Length == 2) args = new object[] { null, EventArgs.Empty };
+			return m.Invoke(o, args);
 		}
 		throw new MissingMethodException(method);
 	}
@@ -36,6 +37,24 @@ static class App
 	public static T Get<T>(object o, string field)
 	{
 		return (T)Dialogs.Field(o, field);
+	}
+
+	public static void Set(object o, string field, object value)
+	{
+		for (Type t = o.GetType(); ; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(field, Any | BindingFlags.DeclaredOnly);
+			if (f != null) { f.SetValue(o, value); return; }
+		}
+	}
+
+	/// <summary>The main window with a volume read from generated 2D scans (behind the key check).</summary>
+	public static MainForm Loaded(Dialogs d, int v = 5, int h = 5)
+	{
+		MainForm form = Open();
+		Read2D(form, d, new ScanFiles { VCount = v, HCount = h }.Write(TempDir()), v, h, 5);
+		d.Messages.Clear();
+		return form;
 	}
 
 	public static Data3D Data(MainForm form)

@@ -16,6 +16,7 @@ sealed class Dialogs : IDisposable
 	public Action<SetDataInfo> DataInfo;
 	public bool StopProgress;
 	readonly Timer timer = new Timer();
+	readonly List<Form> seen = new List<Form>(), answered = new List<Form>();
 
 	public Dialogs()
 	{
@@ -35,30 +36,45 @@ sealed class Dialogs : IDisposable
 
 	void Tick(object sender, EventArgs e)
 	{
+		answered.RemoveAll(f => !f.Visible);
+		seen.RemoveAll(f => !f.Visible);
 		foreach (Form f in new List<Form>(ListForms()))
 		{
-			if (!f.Visible) continue;
+			if (!f.Visible || answered.Contains(f)) continue;
+			// a window is answered on the tick after it was first seen, when it is fully shown
+			if (!seen.Contains(f)) { seen.Add(f); continue; }
 			if (f.GetType().Name == "MessageBoxForm")
 			{
 				Messages.Add((string)Field(f, "msgbox_text"));
-				((Button[])Field(f, "buttons"))[0].PerformClick();
+				Click(f, ((Button[])Field(f, "buttons"))[0]);
 			}
 			else if (f is SetDataInfo)
 			{
 				if (DataInfo != null) DataInfo((SetDataInfo)f);
-				((Button)Field(f, "btnRead")).PerformClick();
+				Click(f, (Button)Field(f, "btnRead"));
 			}
 			else if (f is ProcMessage)
 			{
-				if (StopProgress) ((Button)Field(f, "btnStop")).PerformClick();
+				if (StopProgress) Click(f, (Button)Field(f, "btnStop"));
 			}
 			else if (f.GetType().Name == "DialogForm" && Field(f, "owner") is FileDialog)
 			{
 				FileDialog d = (FileDialog)Field(f, "owner");
 				((ComboBox)Field(d, "fileNameComboBox")).Text = FileName;
-				((Button)Field(d, "openSaveButton")).PerformClick();
+				Click(f, (Button)Field(d, "openSaveButton"));
 			}
 		}
+	}
+
+	/// <summary>
+	/// Presses the button once the tick has returned, so that a window the press opens is
+	/// answered by a later tick. A window is answered once each time it is shown.
+	/// </summary>
+	void Click(Form f, Button b)
+	{
+		seen.Remove(f);
+		answered.Add(f);
+		f.BeginInvoke((MethodInvoker)b.PerformClick);
 	}
 
 	static IEnumerable<Form> ListForms()
