@@ -3706,9 +3706,21 @@ namespace Radar3D_Light
 			} else {
 				str = str + Path.DirectorySeparatorChar + "Manual_En.pdf";
 			}
-			// Process.Start opens the PDF with the program associated with it, and throws when the
+			// OpenWithDesktop opens the PDF with the program associated with it, and throws when the
 			// file or an associated program is missing.
-			Process.Start(str);
+			OpenWithDesktop(str);
+		}
+
+		/// <summary>
+		/// Opens a document or address with the desktop's program for it: the shell on Windows,
+		/// xdg-open elsewhere, where Mono's Process.Start does not hand documents on.
+		/// </summary>
+		protected void OpenWithDesktop(string target)
+		{
+			if (Environment.OSVersion.Platform == PlatformID.Unix)
+				Process.Start("xdg-open", "\"" + target + "\"");
+			else
+				Process.Start(target);
 		}
 
 		/// <summary>
@@ -3727,7 +3739,7 @@ namespace Radar3D_Light
 			} else {
 				str = str + Path.DirectorySeparatorChar + "sManual_En.pdf";
 			}
-			Process.Start(str);
+			OpenWithDesktop(str);
 		}
 
 		/// <summary>
@@ -3741,7 +3753,7 @@ namespace Radar3D_Light
 			{
 				// Opens the vendor homepage in the default browser; a failure is only written to
 				// debug output.
-				Process.Start("http://www.vendor-homepage.example/");
+				OpenWithDesktop("http://www.vendor-homepage.example/");
 			}
 			catch (Exception ex)
 			{
