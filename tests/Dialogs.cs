@@ -5,9 +5,10 @@ using System.Windows.Forms;
 using Radar3D_Light;
 
 /// <summary>
-/// Answers the program's modal windows from a timer on the test thread: message boxes are
-/// recorded and closed, file dialogs get FileName typed in and accepted, the data dialog is set
-/// up by DataInfo and read, and the progress window's button is pressed when StopProgress is set.
+/// Answers the program's modal windows on the test thread: message boxes are recorded and
+/// closed, file dialogs get FileName typed in and accepted, the data dialog is set up by DataInfo
+/// and read, and the progress window's button is pressed when StopProgress is set. A timer on
+/// the test thread scans the open windows from within the modal loops.
 /// </summary>
 sealed class Dialogs : IDisposable
 {
@@ -15,13 +16,13 @@ sealed class Dialogs : IDisposable
 	public string FileName;
 	public Action<SetDataInfo> DataInfo;
 	public bool StopProgress;
-	readonly Timer timer = new Timer();
-	readonly List<Form> seen = new List<Form>(), answered = new List<Form>();
+	readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+	readonly List<Form> seen = new List<Form>(), pressing = new List<Form>();
 
 	public Dialogs()
 	{
 		timer.Interval = 30;
-		timer.Tick += Tick;
+		timer.Tick += delegate { Scan(); };
 		timer.Start();
 	}
 
@@ -34,52 +35,52 @@ sealed class Dialogs : IDisposable
 		}
 	}
 
-	void Tick(object sender, EventArgs e)
+	void Scan()
 	{
-		answered.RemoveAll(f => !f.Visible);
+		var forms = new List<Form>();
+		foreach (Form f in Application.OpenForms) forms.Add(f);
 		seen.RemoveAll(f => !f.Visible);
-		foreach (Form f in new List<Form>(ListForms()))
+		foreach (Form f in forms)
 		{
-			if (!f.Visible || answered.Contains(f)) continue;
-			// a window is answered on the tick after it was first seen, when it is fully shown
+			// only the window on top is enabled; it is answered once it has been seen fully shown
+			if (!f.Visible || !f.Enabled || pressing.Contains(f)) continue;
 			if (!seen.Contains(f)) { seen.Add(f); continue; }
 			if (f.GetType().Name == "MessageBoxForm")
 			{
 				Messages.Add((string)Field(f, "msgbox_text"));
-				Click(f, ((Button[])Field(f, "buttons"))[0]);
+				Press(f, ((Button[])Field(f, "buttons"))[0]);
 			}
 			else if (f is SetDataInfo)
 			{
 				if (DataInfo != null) DataInfo((SetDataInfo)f);
-				Click(f, (Button)Field(f, "btnRead"));
+				Press(f, (Button)Field(f, "btnRead"));
 			}
 			else if (f is ProcMessage)
 			{
-				if (StopProgress) Click(f, (Button)Field(f, "btnStop"));
+				if (StopProgress) Press(f, (Button)Field(f, "btnStop"));
 			}
 			else if (f.GetType().Name == "DialogForm" && Field(f, "owner") is FileDialog)
 			{
 				FileDialog d = (FileDialog)Field(f, "owner");
 				((ComboBox)Field(d, "fileNameComboBox")).Text = FileName;
-				Click(f, (Button)Field(d, "openSaveButton"));
+				Press(f, (Button)Field(d, "openSaveButton"));
 			}
 		}
 	}
 
 	/// <summary>
-	/// Presses the button once the tick has returned, so that a window the press opens is
-	/// answered by a later tick. A window is answered once each time it is shown.
+	/// Presses the button after this scan has returned, so that a window the press opens is
+	/// answered by a later scan.
 	/// </summary>
-	void Click(Form f, Button b)
+	void Press(Form f, Button b)
 	{
 		seen.Remove(f);
-		answered.Add(f);
-		f.BeginInvoke((MethodInvoker)b.PerformClick);
-	}
-
-	static IEnumerable<Form> ListForms()
-	{
-		foreach (Form f in Application.OpenForms) yield return f;
+		pressing.Add(f);
+		f.BeginInvoke((MethodInvoker)delegate
+		{
+			pressing.Remove(f);
+			b.PerformClick();
+		});
 	}
 
 	public void Dispose()
