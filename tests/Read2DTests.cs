@@ -6,7 +6,7 @@ using Xunit;
 
 public class Read2DTests
 {
-	static Data3D ReadDirect(Dialogs d, string file, int v = 5, int h = 5, int mode = 0)
+	static Data3D ReadDirect(string file, int v = 5, int h = 5, int mode = 0)
 	{
 		var data = new Data3D();
 		data.Read2D(v, h, 5, mode, file);
@@ -44,13 +44,13 @@ public class Read2DTests
 		using (var d = new Dialogs())
 		{
 			var scans = new ScanFiles();
-			int[] binary = App.Get<int[]>(ReadDirect(d, scans.Write(App.TempDir())), "CompData");
+			int[] binary = App.Get<int[]>(ReadDirect(scans.Write(App.TempDir())), "CompData");
 			scans.Binary = false;
-			Assert.Equal(binary, App.Get<int[]>(ReadDirect(d, scans.Write(App.TempDir())), "CompData"));
+			Assert.Equal(binary, App.Get<int[]>(ReadDirect(scans.Write(App.TempDir())), "CompData"));
 
 			foreach (var tag in new[] { Tuple.Create("NJJ-105", 3), Tuple.Create("NJJ-95B", 2), Tuple.Create("NJJ-95A", 1) })
 			{
-				Data3D data = ReadDirect(d, new ScanFiles { Tag = tag.Item1 }.Write(App.TempDir()));
+				Data3D data = ReadDirect(new ScanFiles { Tag = tag.Item1 }.Write(App.TempDir()));
 				Assert.True(data.HasData(), tag.Item1);
 				Assert.Equal(tag.Item2, App.Get<int>(data, "Type"));
 			}
@@ -94,7 +94,7 @@ public class Read2DTests
 	{
 		using (var d = new Dialogs { StopProgress = true })
 		{
-			Data3D data = ReadDirect(d, new ScanFiles().Write(App.TempDir()));
+			Data3D data = ReadDirect(new ScanFiles().Write(App.TempDir()));
 			Assert.Equal(new[] { data.GetMessage("FrmProcStop") }, d.Messages);
 			Assert.False(data.HasData());
 		}
@@ -105,7 +105,7 @@ public class Read2DTests
 	{
 		using (var d = new Dialogs())
 		{
-			Data3D data = ReadDirect(d, new ScanFiles().Write(App.TempDir()), mode: 1);
+			Data3D data = ReadDirect(new ScanFiles().Write(App.TempDir()), mode: 1);
 			Assert.Empty(d.Messages);
 			Assert.True(data.HasData());
 			double er = data.GetEr();
