@@ -63,9 +63,10 @@ partial class FData
     {
         //前回の result が複製を解放し終えるまで待つ
         while (INPUT != null) Thread.Sleep(1);
-        long bytes = (long)GetFDataSize() * 8;
-        FFTR = (double*)calloc((uint)GetFDataSize(), 8);
-        FFTI = (double*)calloc((uint)GetFDataSize(), 8);
+        int size = GetFDataSize();
+        long bytes = (long)size * 8;
+        FFTR = (double*)calloc((uint)size, 8);
+        FFTI = (double*)calloc((uint)size, 8);
         Buffer.MemoryCopy(fftr, FFTR, bytes, bytes);
         Buffer.MemoryCopy(ffti, FFTI, bytes, bytes);
         INPUT = input;
