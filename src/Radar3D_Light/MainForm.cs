@@ -3697,7 +3697,7 @@ namespace Radar3D_Light
 			String str;
 			str = System.Windows.Forms.Application.ExecutablePath;
 			// The manual PDF sits beside the executable. The folder is everything before the last
-			// backslash, and the file's language follows the UI culture.
+			// directory separator, and the file's language follows the UI culture.
 			str = str.Substring(0, str.LastIndexOf(Path.DirectorySeparatorChar));
 			
 			if(Thread.CurrentThread.CurrentCulture.Name.CompareTo("ja-JP") == 0)
