@@ -200,6 +200,9 @@ public class ViewTests
 			string file = Path.Combine(dir, saved[0]);
 			int plain;
 			using (Image jpeg = System.Drawing.Image.FromFile(file)) plain = jpeg.Width;
+			// Mono's file dialog opens in the last folder and makes thumbnails of its images on a
+			// thread that can deadlock with the accepting button, so no image is left there
+			File.Delete(file);
 
 			App.Get<ToolStripMenuItem>(form, "MenuImageSettingsBMode").Checked = true;
 			App.Get<ToolStripMenuItem>(form, "MenuImageSettingsAMode").Checked = true;
@@ -207,6 +210,7 @@ public class ViewTests
 			App.Call(form, "MenuImageSave_Click");
 			using (Image jpeg = System.Drawing.Image.FromFile(Path.Combine(dir, "sections.jpg")))
 				Assert.Equal(plain + App.Get<PictureBox>(form, "pb2DViewX").Width, jpeg.Width);
+			File.Delete(Path.Combine(dir, "sections.jpg"));
 
 			d.Messages.Clear();
 			App.Call(form, "MenuImageClip_Click");
