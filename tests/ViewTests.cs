@@ -206,11 +206,12 @@ public class ViewTests
 
 			App.Get<ToolStripMenuItem>(form, "MenuImageSettingsBMode").Checked = true;
 			App.Get<ToolStripMenuItem>(form, "MenuImageSettingsAMode").Checked = true;
-			d.FileName = Path.Combine(dir, "sections.jpg");
+			string sections = Path.Combine(dir, "sections.jpg");
+			d.FileName = sections;
 			App.Call(form, "MenuImageSave_Click");
-			using (Image jpeg = System.Drawing.Image.FromFile(Path.Combine(dir, "sections.jpg")))
+			using (Image jpeg = System.Drawing.Image.FromFile(sections))
 				Assert.Equal(plain + App.Get<PictureBox>(form, "pb2DViewX").Width, jpeg.Width);
-			File.Delete(Path.Combine(dir, "sections.jpg"));
+			File.Delete(sections);
 
 			d.Messages.Clear();
 			App.Call(form, "MenuImageClip_Click");
