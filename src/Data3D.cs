@@ -381,7 +381,7 @@ unsafe class Data3D
         int vz = SmplZ / (IntervalZ + 1);		//垂直実数
         double n;
 
-        x = Convert.ToInt32(XSize * X);
+        x = Convert.ToInt32((XSize - 1) * X);
         n = Math.Pow(1.414, sens);
 
         Bitmap mp = new Bitmap(vz, YSize);
@@ -452,7 +452,7 @@ unsafe class Data3D
         Bitmap mp = new Bitmap(XSize, vz);
         double n;
 
-        y = Convert.ToInt32(YSize * Y);
+        y = Convert.ToInt32((YSize - 1) * Y);
         n = Math.Pow(1.414, sens);
 
         if (Mode == 0)
@@ -524,8 +524,8 @@ unsafe class Data3D
 
         double n;
 
-        x = Convert.ToInt32(XSize * X);
-        y = Convert.ToInt32(YSize * Y);
+        x = Convert.ToInt32((XSize - 1) * X);
+        y = Convert.ToInt32((YSize - 1) * Y);
         vz = SmplZ / (IntervalZ + 1);
         n = Math.Pow(1.414, sens);
         lp = new Point[vz];
@@ -961,39 +961,50 @@ unsafe class Data3D
         int i;
         int dlen;
 
-        MjDate = br.ReadString();
-        int StpType = Convert.ToInt32(br.ReadByte());
-        Type = SetType(3);
-        if (this.SetType(StpType) < 0)
+        try
         {
+            MjDate = br.ReadString();
+            int StpType = Convert.ToInt32(br.ReadByte());
+            Type = SetType(3);
+            if (this.SetType(StpType) <= 0)
+            {
+                MessageBox.Show(GetMessage("3DReadErr"), "Radar 3D_Light", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                br.Close();
+                return -1;
+            }
+            Type = StpType;
+            VCount = Convert.ToInt32(br.ReadByte());
+            HCount = Convert.ToInt32(br.ReadByte());
+            Pitch = Convert.ToInt32(br.ReadByte());
+            IntervalX = Convert.ToInt32(br.ReadByte());
+            IntervalZ = Convert.ToInt32(br.ReadByte());
+            XSize = Convert.ToInt32(br.ReadInt16());
+            YSize = Convert.ToInt32(br.ReadInt16());
+            ZSize = Convert.ToInt32(br.ReadInt16());
+            view[0] = Convert.ToInt32(br.ReadByte());
+            view[1] = Convert.ToInt32(br.ReadByte());
+            view[2] = Convert.ToInt32(br.ReadByte());
+            view[3] = Convert.ToInt32(br.ReadByte());
+
+            Er = Convert.ToDouble(br.ReadInt16()) * 0.1;
+            cur[0] = br.ReadDouble();
+            cur[1] = br.ReadDouble();
+            cur[2] = br.ReadDouble();
+            Mode = Convert.ToInt32(br.ReadByte());
+            view[4] = Convert.ToInt32(br.ReadByte());
+            view[5] = Convert.ToInt32(br.ReadByte());
+            mem[0] = br.ReadString();
+            mem[1] = br.ReadString();
+            mem[2] = br.ReadString();
+        }
+        catch (Exception)
+        {
+            //ヘッダの途中で切れている、または壊れているファイル
             MessageBox.Show(GetMessage("3DReadErr"), "Radar 3D_Light", MessageBoxButtons.OK, MessageBoxIcon.Error);
             br.Close();
+            ClearData();
             return -1;
         }
-        Type = StpType;
-        VCount = Convert.ToInt32(br.ReadByte());
-        HCount = Convert.ToInt32(br.ReadByte());
-        Pitch = Convert.ToInt32(br.ReadByte());
-        IntervalX = Convert.ToInt32(br.ReadByte());
-        IntervalZ = Convert.ToInt32(br.ReadByte());
-        XSize = Convert.ToInt32(br.ReadInt16());
-        YSize = Convert.ToInt32(br.ReadInt16());
-        ZSize = Convert.ToInt32(br.ReadInt16());
-        view[0] = Convert.ToInt32(br.ReadByte());
-        view[1] = Convert.ToInt32(br.ReadByte());
-        view[2] = Convert.ToInt32(br.ReadByte());
-        view[3] = Convert.ToInt32(br.ReadByte());
-
-        Er = Convert.ToDouble(br.ReadInt16()) * 0.1;
-        cur[0] = br.ReadDouble();
-        cur[1] = br.ReadDouble();
-        cur[2] = br.ReadDouble();
-        Mode = Convert.ToInt32(br.ReadByte());
-        view[4] = Convert.ToInt32(br.ReadByte());
-        view[5] = Convert.ToInt32(br.ReadByte());
-        mem[0] = br.ReadString();
-        mem[1] = br.ReadString();
-        mem[2] = br.ReadString();
         if (XSize <= 0 || YSize <= 0 || ZSize <= 0
             || (long)XSize * YSize * ZSize * 2 > br.BaseStream.Length - br.BaseStream.Position)
         {
@@ -2489,6 +2500,7 @@ unsafe class Data3D
         Er[3] = sx - 1;
         for (int i = 0; i < 4; i++)
         {
+            fd[i].Dispose();
             fd[i] = new FData(XSize, YSize, ZSize, ZeroShift / (IntervalZ + 1));
             rs[i] = fd[i].StartErChk(fftr, ffti, input, Er[i], MX, MT);
         }

@@ -390,6 +390,7 @@ partial class FData : IDisposable
         {
             temp = Math.Pow(data[i], 2) + temp;
         }
+        if (temp == 0) return;  //全て0のときは正規化しない
         rms_val = 32.0 / Math.Sqrt(temp / (iy * ix * zsize));
         for (i = 0; i < iy * ix * zsize; i++)
         {
@@ -399,12 +400,12 @@ partial class FData : IDisposable
     }
     public int GetNoizeLevel(int[] data)
     {
-        int sum = 0;
+        long sum = 0;
         for (int i = 0; i < data.Length; i++)
         {
             sum += Math.Abs(data[i]);
         }
-        return sum / data.Length;
+        return (int)(sum / data.Length);
     }
     public unsafe void result(IAsyncResult ar)
     {
@@ -423,9 +424,9 @@ partial class FData : IDisposable
 
     private unsafe void ReleaseBuffers()
     {
-        try { free(FFTR); }
+        try { free(FFTR); FFTR = null; }
         catch (Exception e) { Console.WriteLine(e.Message); }
-        try { free(FFTI); }
+        try { free(FFTI); FFTI = null; }
         catch (Exception e) { Console.WriteLine(e.Message); }
         try { INPUT = null; INPUT = null; }
         catch (Exception e) { Console.WriteLine(e.Message); }
@@ -620,7 +621,7 @@ partial class FData : IDisposable
         at_z = fxsize * fzsize;
         for (y = 0; y < fysize; y++)
         {
-            for (z = 0; z < hz; z++)
+            for (z = 0; z <= hz; z++)
             {
                 if (z < low)
                 {
@@ -636,14 +637,14 @@ partial class FData : IDisposable
                 }
                 else if (z > pmx)
                 {
-                    n = 0.5 - (Math.Cos((z - low) * wlkng) * 0.5);
+                    n = 0.5 - (Math.Cos((high - z) * wlkng) * 0.5);
                 }
                 else
                 {
                     n = 1;
                 }
                 at_y = at_z * y + z * fxsize;
-                at_n = at_z * y + (fzsize - 1 - z) * fxsize;
+                at_n = at_z * y + ((fzsize - z) % fzsize) * fxsize;
                 for (x = 0; x < fxsize; x++)
                 {
                     ar[at_y + x] = ar[at_y + x] * n;

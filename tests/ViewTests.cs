@@ -8,9 +8,10 @@ using Xunit;
 
 public class ViewTests
 {
+	/// <summary>A copy of the view's bitmap: the view releases the one it shows when it takes a new one.</summary>
 	static Bitmap Image(MainForm form, string box)
 	{
-		return (Bitmap)App.Get<PictureBox>(form, box).Image;
+		return new Bitmap(App.Get<PictureBox>(form, box).Image);
 	}
 
 	static long Brightness(Bitmap b)
@@ -46,8 +47,10 @@ public class ViewTests
 			MainForm form = App.Loaded(d);
 			Data3D data = App.Data(form);
 			Bitmap slice = Image(form, "pb2DViewX");
+			System.Drawing.Image shown = App.Get<PictureBox>(form, "pb2DViewX").Image;
 			PictureBox a = App.Get<PictureBox>(form, "pb3DViewACursol");
 			Press(form, "pb3DViewACursol", (a.Width - 1) / 4, (a.Height - 1) / 2);
+			Assert.Throws<ArgumentException>(() => shown.Width);
 			Assert.Equal(0.75, App.Get<double>(form, "curPosX"), 2);
 			Assert.Equal(string.Format("{0:0.0}", data.GetXcm(App.Get<double>(form, "curPosX"))), App.Get<Label>(form, "tbCursolX").Text);
 			Assert.False(Same(slice, Image(form, "pb2DViewX")));
@@ -64,6 +67,14 @@ public class ViewTests
 			Press(form, "pb2DViewYCursol", 0, y.Height - 1);
 			Assert.Equal(1.0, App.Get<double>(form, "curPosX"));
 			Assert.Equal(1.0, App.Get<double>(form, "curPosZ"));
+
+			// at the far edge (1.0) the sections and the trace show the last column and row
+			int xs = App.Get<int>(data, "XSize"), ys = App.Get<int>(data, "YSize");
+			int[] comp = App.Get<int[]>(data, "CompData");
+			for (int i = 0; i < comp.Length; i++) comp[i] = 10 * (i % xs) - 5 * (i / xs % ys);
+			Assert.Equal(Convert.ToInt32(10 * (xs - 1) * 0.5) + 128, data.GetXSlice(1.0, 0, false).GetPixel(0, ys - 1).R);
+			Assert.Equal(Convert.ToInt32(-5 * (ys - 1) * 0.5) + 128, data.GetYSlice(1.0, 0, false).GetPixel(xs - 1, 0).R);
+			Assert.Equal(10 * (xs - 1) - 5 * (ys - 1) + 384, data.GetAMode(1.0, 1.0, 768, 100, 0, false)[0].X);
 			form.Close();
 		}
 	}

@@ -2093,6 +2093,7 @@ namespace Radar3D_Light
 						MessageBox.Show(data3D.GetMessage("TooBig"), "3D_Light", MessageBoxButtons.OK, MessageBoxIcon.Hand);
 					}
 				}
+				dlgSetDataInfo.Dispose();
 			}
 		}
 
@@ -2400,9 +2401,11 @@ namespace Radar3D_Light
 				Graphics gr = System.Drawing.Graphics.FromImage(b1);
 				mDpiX = gr.DpiX;
 				mDpiY = gr.DpiY;
+				gr.Dispose();
 
-				// Each view takes its new bitmap. The scales are refreshed too, because their
-				// ticks depend on the view sizes and the depth window.
+				// Each view takes its new bitmap and the one it showed is released. The scales are
+				// refreshed too, because their ticks depend on the view sizes and the depth window.
+				Image[] shown = { pb3DViewA.Image, pb3DViewB.Image, pb2DViewX.Image, pb2DViewY.Image };
 				pb3DViewA.Image = b1;
 				pb3DViewA.Refresh();
 				pb3DViewB.Image = b2;
@@ -2411,6 +2414,7 @@ namespace Radar3D_Light
 				pb2DViewX.Refresh();
 				pb2DViewY.Image = b4;
 				pb2DViewY.Refresh();
+				foreach (Image old in shown) if (old != null) old.Dispose();
 
 				pbScaleY.Refresh();
 				pbScaleX.Refresh();
@@ -2530,14 +2534,14 @@ namespace Radar3D_Light
 			System.Drawing.Color color;
 
 			// The centre is the cursor in B's overlay pixels. The diameter converts barCoreSize
-			// from cm to pixels through the X scale; for example, size 10 on a 400 px overlay
-			// spanning 100 cm gives 40 px.
+			// from cm to pixels through the scale across the view, X or, after a quarter turn, Y;
+			// for example, size 10 on a 400 px overlay spanning 100 cm gives 40 px.
 			ax = pb3DViewBCursol.Width - 1;
 			x = Convert.ToInt32((1.0 - this.curPosX) * ax);
 			ay = pb3DViewBCursol.Height - 1;
 			y = Convert.ToInt32((1.0 - this.curPosY) * ay);
 			ax = pb3DViewBCursol.Width;
-			ax /= data3D.GetXcm(1.0);
+			ax /= (MenuViewRotateRight.Checked || MenuViewRotateLeft.Checked) ? data3D.GetYcm(1.0) : data3D.GetXcm(1.0);
 			size = Convert.ToInt32(this.barCoreSize.Value * ax);
 			color = System.Drawing.Color.White;
 			// The circle is offset by half its diameter so it is centred on the cursor, and
@@ -2864,6 +2868,12 @@ namespace Radar3D_Light
 				DrawScaleY(g,pb3DViewA.Width + 24,9);
 				DrawScaleZ(g, pb3DViewA.Width + pbScaleY.Width + 22 , pb3DViewB.Height + pbColorBar.Height + 40);
 
+				// The drawing tools are released; the bitmap stays with the clipboard, which hands
+				// it out when another program pastes.
+				g.Dispose();
+				b_pen.Dispose();
+				f.Dispose();
+				sb.Dispose();
 				System.Windows.Forms.Clipboard.SetImage(bmp);
 				MessageBox.Show(data3D.GetMessage("MsgClipEnd"),"Radar 3D_Light", MessageBoxButtons.OK);
 			}
@@ -3304,6 +3314,7 @@ namespace Radar3D_Light
 				}
 				// 印刷
 				g.DrawImage(bmp, (float)50, (float)50, bmp.Width * imageScale, bmp.Height * imageScale);
+				bmp.Dispose();
 				// Everything fits on one page.
 				e.HasMorePages = false;
 			}		
@@ -3336,7 +3347,7 @@ namespace Radar3D_Light
 				if(this.saveDialog1.ShowDialog() == DialogResult.OK)
 				{
 					fileName = this.saveDialog1.FileName;
-					tempName = Path.GetExtension(fileName);
+					tempName = Path.GetExtension(fileName).ToLower();
 					// Other extensions get .jpg appended rather than replaced; for example,
 					// scan.png becomes scan.png.jpg.
 					if(!tempName.Equals(".jpg") && !tempName.Equals(".jpeg"))
@@ -3347,6 +3358,7 @@ namespace Radar3D_Light
 					tempName = Path.GetFileName(fileName);
 					Bitmap bmp = this.MakePrintBMP();
 					bmp.Save(fileName,System.Drawing.Imaging.ImageFormat.Jpeg);
+					bmp.Dispose();
 					MessageBox.Show(tempName + "\r\n" + data3D.GetMessage("MsgJpegEnd"),"Radar 3D_Light",MessageBoxButtons.OK);
 
 				}
@@ -3486,6 +3498,7 @@ namespace Radar3D_Light
 				temp = "X : "+tbCursolX.Text+" cm , Y : "+tbCursolY.Text+" cm , SIZE : "+tbCoreSize.Text+" cm"; 
 				g.DrawString(temp,f,sb,20.0f,y+195.0f);
 			}
+			g.Dispose();
 			return bmp;
 		}
 
@@ -4230,7 +4243,7 @@ namespace Radar3D_Light
 
 		protected void readSTC2ToolStripMenuItem_Click(object sender, System.EventArgs e)
 		{
-			this.data3D.DecelopReadSTC2(512);
+			this.data3D.DecelopReadSTC2(1024);
 			this.data3D.DecelopReadSTC2(512);
 			this.data3D.DecelopReadSTC2(143);
 		}
