@@ -70,8 +70,7 @@ partial class FData : IDisposable
                     }
                     Application.DoEvents();
                     //ノッチ・ローパスフィルターの適用
-                    int fz = FZSize;
-                    ncut_hanning(fftr, ffti, FXSize, fz, FYSize, (int)(fz / fl), (int)(fz / fh), (int)(fz / fw));
+                    ncut_hanning(fftr, ffti, FXSize, FZSize, FYSize, FZSize / fl, FZSize / fh, FZSize / fw);
                     Application.DoEvents();
                     //逆FFT
                     ifft3d(fftr, ffti, tempr, tempi, FXSize, FZSize, FYSize);
@@ -219,8 +218,8 @@ partial class FData : IDisposable
                     min_error = diff;
             }
         }
-        max_error = (int)((double)max_error * 0.9);
-        min_error = (int)((double)min_error * 0.9);
+        max_error = (int)(max_error * 0.9);
+        min_error = (int)(min_error * 0.9);
         error_number = 0;
         result = 0;
         for (int i = 0; i < mig_size; i++)
@@ -325,12 +324,11 @@ partial class FData : IDisposable
                     double at_agc = Math.Pow(10, (agc_area[z] - 30) * (-1 * 0.05));
                     for (i = 0; i < iy * ix; i++)
                     {
-                        int intmp = Convert.ToInt32(data[z * ip + i] * at_agc);
-                        data[z * ip + i] = intmp;
+                        data[z * ip + i] = Convert.ToInt32(data[z * ip + i] * at_agc);
                         if (data[z * ip + i] > Zero - 1)
                             data[z * ip + i] = Zero - 1;
                         else if (data[z * ip + i] < -Zero)
-                            data[z * ip + i] = (int)-Zero;
+                            data[z * ip + i] = -Zero;
                     }
                 }
                 break;
@@ -428,7 +426,7 @@ partial class FData : IDisposable
         catch (Exception e) { Console.WriteLine(e.Message); }
         try { free(FFTI); FFTI = null; }
         catch (Exception e) { Console.WriteLine(e.Message); }
-        try { INPUT = null; INPUT = null; }
+        try { INPUT = null; }
         catch (Exception e) { Console.WriteLine(e.Message); }
     }
     unsafe private void fft3d(double* ir, double* ii, double* or, double* oi, int fxsize, int fysize, int fzsize)
@@ -610,13 +608,13 @@ partial class FData : IDisposable
         int at_y, at_z, at_n;
         double n;
 
-        double wlkng = 0;
+        double taperStep = 0;
         int hz = fzsize >> 1;
-        int tlx, pmx;
-        tlx = low + width;
-        pmx = high - width;
+        int lowTaperEnd, highTaperStart;
+        lowTaperEnd = low + width;
+        highTaperStart = high - width;
 
-        wlkng = 3.14159265358979 / width;
+        taperStep = 3.14159265358979 / width;
 
         at_z = fxsize * fzsize;
         for (y = 0; y < fysize; y++)
@@ -627,17 +625,17 @@ partial class FData : IDisposable
                 {
                     n = 0;
                 }
-                else if (z < tlx)
+                else if (z < lowTaperEnd)
                 {
-                    n = 0.5 - (Math.Cos((z - low) * wlkng) * 0.5);
+                    n = 0.5 - (Math.Cos((z - low) * taperStep) * 0.5);
                 }
                 else if (z > high)
                 {
                     n = 0;
                 }
-                else if (z > pmx)
+                else if (z > highTaperStart)
                 {
-                    n = 0.5 - (Math.Cos((high - z) * wlkng) * 0.5);
+                    n = 0.5 - (Math.Cos((high - z) * taperStep) * 0.5);
                 }
                 else
                 {
