@@ -377,7 +377,7 @@ unsafe class Data3D
         int x;
         int y;
 
-        int r, g, b;
+        int r;
         int vz = SmplZ / (IntervalZ + 1);		//垂直実数
         double n;
 
@@ -447,7 +447,7 @@ unsafe class Data3D
     {
         int x;
         int y;
-        int r, g, b;
+        int r;
         int vz = SmplZ / (IntervalZ + 1);		//垂直実数
         Bitmap mp = new Bitmap(XSize, vz);
         double n;
@@ -1069,7 +1069,7 @@ unsafe class Data3D
     /// <returns>0正常、-1測線数エラー、-2ファイル数不足</returns>
     private int Make3DData()
     {
-        int num1 = 0;
+        int first = 0;
         String strScan;
         String[] files;
         procMsg.SetMessage(GetMessage("ProcFileChk"), 1);
@@ -1120,12 +1120,12 @@ unsafe class Data3D
             {
                 if (wf[i].Equals(FileName))
                 {
-                    num1 = i;
+                    first = i;
                     break;
                 }
             }
 
-            if (HCount + VCount + num1 > wf.Length)
+            if (HCount + VCount + first > wf.Length)
             {
                 MessageBox.Show(GetMessage("MeasureCountErr"), "3D_Light", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return -2;
@@ -1141,7 +1141,7 @@ unsafe class Data3D
                 buf1 = new int[VCount][];
                 for (i = 0; i < VCount; i++)
                 {
-                    buf1[i] = ReadHSData(wf[num1 + i]); 	//垂直データ読み込み
+                    buf1[i] = ReadHSData(wf[first + i]); 	//垂直データ読み込み
                     if (buf1[i] == null) return -1;
                 }
             }
@@ -1151,7 +1151,7 @@ unsafe class Data3D
                 buf2 = new int[HCount][];
                 for (i = 0; i < HCount; i++)
                 {
-                    buf2[i] = ReadHSData(wf[VCount + num1 + i]);	//水平データ読み込み
+                    buf2[i] = ReadHSData(wf[VCount + first + i]);	//水平データ読み込み
                     if (buf2[i] == null) return -1;
                 }
             }
@@ -1239,9 +1239,8 @@ unsafe class Data3D
             }
 
             procMsg.SetMessage(GetMessage("ProcComp"), 7);
-            int[] compdat = new int[ZSize * YSize * XSize];
-            CompData = compdat;
-            DataComposit(outbuf1, outbuf2, compdat);
+            CompData = new int[ZSize * YSize * XSize];
+            DataComposit(outbuf1, outbuf2, CompData);
 
             return 0;
         }
@@ -1914,24 +1913,20 @@ unsafe class Data3D
         int[] outbuf = changeFormat(filebuf, fileType);
 
         //切りだし
-        int Wn;	//一時格納
         int WSizeZ;
         int[] dat1;
-        Wn = SmplZ;
-        WSizeZ = (outbuf.Length / Wn) - SFCount;
+        WSizeZ = (outbuf.Length / SmplZ) - SFCount;
 
-        dat1 = new int[Wn * WSizeZ];
+        dat1 = new int[SmplZ * WSizeZ];
 
         for (i = 0; i < WSizeZ; i++)
         {
-            Wn = SmplZ;
-            int bufs = Wn * i;
-            int setd = (SFCount + i) * Wn;
+            int bufs = SmplZ * i;
+            int setd = (SFCount + i) * SmplZ;
             int j;
             for (j = 0; j < SmplZ; j++)
             {
-                int a = Convert.ToInt32(STC_A[j] * (outbuf[bufs + j + setd - bufs] - outbuf[j]) * 1.414 * 1.414);
-                dat1[bufs + j] = a;
+                dat1[bufs + j] = Convert.ToInt32(STC_A[j] * (outbuf[setd + j] - outbuf[j]) * 1.414 * 1.414);
             }
         }
 
@@ -1981,7 +1976,7 @@ unsafe class Data3D
             int d = length - 3;
             if (0 < d)
             {
-                while (ins < d && (tmp[ins] != 69 || tmp[ins + 1] != 78 || tmp[ins + 2] != 68))
+                while (ins < d && (tmp[ins] != 'E' || tmp[ins + 1] != 'N' || tmp[ins + 2] != 'D'))
                 {
                     ins++;
                 }
@@ -2048,7 +2043,7 @@ unsafe class Data3D
             int d = length - 3;
             if (0 < d)
             {
-                while (j < d && (tmp[j] != 69 || tmp[j + 1] != 78 || tmp[j + 2] != 68))
+                while (j < d && (tmp[j] != 'E' || tmp[j + 1] != 'N' || tmp[j + 2] != 'D'))
                 {
                     j++;
                 }
@@ -2275,7 +2270,7 @@ unsafe class Data3D
             Br = new BinaryReader(File.Open(fileName, FileMode.Open, FileAccess.Read));
             for (i = 0; i < j; i++)
             {
-                rt[i] = Convert.ToDouble(Br.ReadDouble());
+                rt[i] = Br.ReadDouble();
             }
         }
 
@@ -2433,31 +2428,31 @@ unsafe class Data3D
     /// <returns>推定誘電率（失敗時0）</returns>
     private double ChkEr(double* fftr, double *ffti, int[] input, double MX, double MT)
     {
-        double sx;
-        double[] Er = new double[4];
+        double bestEr;
+        double[] trialEr = new double[4];
         FData[] fd = new FData[4];
-        int ss;
-        int oi;
+        int best;
+        int firstBest;
         IAsyncResult[] rs = new IAsyncResult[4];
 
         if (Type == 2)
         {
-            Er[0] = 10;
-            Er[1] = 9;
-            Er[2] = 8;
-            Er[3] = 7;
+            trialEr[0] = 10;
+            trialEr[1] = 9;
+            trialEr[2] = 8;
+            trialEr[3] = 7;
         }
         else
         {
-            Er[0] = 11;
-            Er[1] = 9;
-            Er[2] = 7;
-            Er[3] = 5;
+            trialEr[0] = 11;
+            trialEr[1] = 9;
+            trialEr[2] = 7;
+            trialEr[3] = 5;
         }
         for (int i = 0; i < 4; i++)
         {
             fd[i] = new FData(XSize, YSize, ZSize, ZeroShift / (IntervalZ + 1));
-            rs[i] = fd[i].StartErChk(fftr, ffti, input, Er[i], MX, MT);
+            rs[i] = fd[i].StartErChk(fftr, ffti, input, trialEr[i], MX, MT);
         }
         int cmp;
         while (true)
@@ -2472,13 +2467,13 @@ unsafe class Data3D
             Application.DoEvents();
         }
 
-        int re;
-		oi = 0;
-		ss = 0;
+        int result;
+		firstBest = 0;
+		best = 0;
         for (int i = 0; i < 4; i++)
         {
-            re = fd[i].ErResult();
-            if (re == 0)
+            result = fd[i].ErResult();
+            if (result == 0)
             {
                 for (int k = 0; k < 4; k++)
                 {
@@ -2486,43 +2481,42 @@ unsafe class Data3D
                 }
                 return 0.0;
             }
-            if (oi < re)
+            if (firstBest < result)
             {
-                oi = re;
-                ss = i;
+                firstBest = result;
+                best = i;
             }
         }
-        int ro = oi;
-        sx = Er[ss];
-        Er[0] = sx + 1;
-        Er[1] = sx + 0.5;
-        Er[2] = sx - 0.5;
-        Er[3] = sx - 1;
+        bestEr = trialEr[best];
+        trialEr[0] = bestEr + 1;
+        trialEr[1] = bestEr + 0.5;
+        trialEr[2] = bestEr - 0.5;
+        trialEr[3] = bestEr - 1;
         for (int i = 0; i < 4; i++)
         {
             fd[i].Dispose();
             fd[i] = new FData(XSize, YSize, ZSize, ZeroShift / (IntervalZ + 1));
-            rs[i] = fd[i].StartErChk(fftr, ffti, input, Er[i], MX, MT);
+            rs[i] = fd[i].StartErChk(fftr, ffti, input, trialEr[i], MX, MT);
         }
 
         while (true)
         {
             Thread.Sleep(100);
-            oi = 0;
+            cmp = 0;
             for (int i = 0; i < 4; i++)
             {
-                if (rs[i].IsCompleted) oi++;
+                if (rs[i].IsCompleted) cmp++;
             }
-            if (oi == 4) break;
+            if (cmp == 4) break;
             Application.DoEvents();
         }
 
-        int rq = 0;
-		ss = 0;
+        int secondBest = 0;
+		best = 0;
         for (int i = 0; i < 4; i++)
         {
-            re = fd[i].ErResult();
-            if (re == 0)
+            result = fd[i].ErResult();
+            if (result == 0)
             {
                 for (int k = 0; k < 4; k++)
                 {
@@ -2530,22 +2524,22 @@ unsafe class Data3D
                 }
                 return 0.0;
             }
-            if (rq < re)
+            if (secondBest < result)
             {
-                rq = re;
-                ss = i;
+                secondBest = result;
+                best = i;
             }
         }
 
-        if (rq > ro)
+        if (secondBest > firstBest)
         {
-            sx = Er[ss];
+            bestEr = trialEr[best];
         }
         for (int i = 0; i < 4; i++)
         {
             fd[i].Dispose();
         }
-        return sx;
+        return bestEr;
     }
 
     /// <summary>
@@ -2560,33 +2554,32 @@ unsafe class Data3D
     private double ChkEr2(double *fftr, double *ffti, int[] input, double MX, double MT)
     {
         int i;
-        double[] Er = new double[4];
+        double[] trialEr = new double[4];
         FData[] fd = new FData[2];
-        int d;
-        int[] bf;
+        int[] results;
         IAsyncResult[] rs = new IAsyncResult[2];
 
-        bf = new int[4];
+        results = new int[4];
 
         if (Type == 2)
         {
-            Er[0] = 10;
-            Er[1] = 9;
-            Er[2] = 8;
-            Er[3] = 7;
+            trialEr[0] = 10;
+            trialEr[1] = 9;
+            trialEr[2] = 8;
+            trialEr[3] = 7;
         }
         else
         {
-            Er[0] = 11;
-            Er[1] = 9;
-            Er[2] = 7;
-            Er[3] = 5;
+            trialEr[0] = 11;
+            trialEr[1] = 9;
+            trialEr[2] = 7;
+            trialEr[3] = 5;
         }
 
         for (i = 0; i < 2; i++)
         {
             fd[i] = new FData(XSize, YSize, ZSize, ZeroShift / (IntervalZ + 1));
-            rs[i] = fd[i].StartErChk(fftr, ffti, input, Er[i], MX, MT);
+            rs[i] = fd[i].StartErChk(fftr, ffti, input, trialEr[i], MX, MT);
         }
         int cmp;
         while (true)
@@ -2601,11 +2594,11 @@ unsafe class Data3D
 
             Application.DoEvents();
         }
-        bf[0] = fd[0].ErResult();
-        bf[1] = fd[1].ErResult();
+        results[0] = fd[0].ErResult();
+        results[1] = fd[1].ErResult();
         for (i = 0; i < 2; i++)
         {
-            rs[i] = fd[i].StartErChk(fftr, ffti, input, Er[i + 2], MX, MT);
+            rs[i] = fd[i].StartErChk(fftr, ffti, input, trialEr[i + 2], MX, MT);
         }
 
         while (true)
@@ -2620,27 +2613,26 @@ unsafe class Data3D
 
             Application.DoEvents();
         }
-        bf[2] = fd[0].ErResult();
-        bf[3] = fd[1].ErResult();
+        results[2] = fd[0].ErResult();
+        results[3] = fd[1].ErResult();
 
 
-        int re;
-        int ss = 0;
-		re = 0;
+        int bestResult;
+        int best = 0;
+		bestResult = 0;
         for (i = 0; i < 4; i++)
         {
-            d = bf[i];
-            if (re < d)
+            if (bestResult < results[i])
             {
-                re = d;
-                ss = i;
+                bestResult = results[i];
+                best = i;
             }
         }
         for (i = 0; i < 2; i++)
         {
             fd[i].Dispose();
         }
-        return Er[ss];
+        return trialEr[best];
     }
 
     /// <summary>
@@ -2662,27 +2654,27 @@ unsafe class Data3D
         wk = new Int32[cnt];
         px = new Int32[cnt];
         int start, end;
-        int s2, s3;
+        int s2, startY;
         double st;
-        int startX, endX, endY;
-        int ht, n1, hx, f, pc;
-        int size = Convert.ToInt32(X * 0.8);
-        startX = Convert.ToInt32(Y * 0.8);
+        int sizeY, endX, endY;
+        int ht, n1, startX, f, pc;
+        int sizeX = Convert.ToInt32(X * 0.8);
+        sizeY = Convert.ToInt32(Y * 0.8);
         st = Z;
         n1 = Convert.ToInt32(st * 0.1);
         end = Convert.ToInt32(st * 0.8);
         if (n1 < end)
         {
-            s3 = (Y - startX) / 2;
-            endY = Y - s3;
-            hx = (X - size) / 2;
-            endX = X - hx;
+            startY = (Y - sizeY) / 2;
+            endY = Y - startY;
+            startX = (X - sizeX) / 2;
+            endX = X - startX;
             for (f = n1; f < end; f++)
             {
                 pc = f * Y;
-                for (j = s3; j < endY; j++)
+                for (j = startY; j < endY; j++)
                 {
-                    for (i1 = hx; i1 < endX; i1++)
+                    for (i1 = startX; i1 < endX; i1++)
                     {
                         i = (pc + j) * X + i1;
                         wk[i] = input[i];
@@ -2730,15 +2722,10 @@ unsafe class Data3D
             }
         }
         start = px[ht - (int)(s2 * 0.4)];
-        int n2, n3;
-        n3 = end;
-        n2 = start;
-        MessageBox.Show(Convert.ToString(n2) + "," + Convert.ToString(n3), "3D_Light", MessageBoxButtons.OK, MessageBoxIcon.Error);
+        MessageBox.Show(Convert.ToString(start) + "," + Convert.ToString(end), "3D_Light", MessageBoxButtons.OK, MessageBoxIcon.Error);
         for (i = 0; i < wk.Length; i++)
         {
-            Int32 a;
-            a = wk[i];
-            if (a < start && a > end)
+            if (wk[i] < start && wk[i] > end)
                 wk[i] = 0;
         }
 
@@ -2761,27 +2748,27 @@ unsafe class Data3D
         int j;
         int i1;
         int start, end;
-        int s2, s3;
+        int s2, startY;
         double st;
-        int startX, endX, endY;
-        int n0, hx, f, pc;
-        int size = Convert.ToInt32(X * 0.8);
-        startX = Convert.ToInt32(Y * 0.8);
+        int sizeY, endX, endY;
+        int n0, startX, f, pc;
+        int sizeX = Convert.ToInt32(X * 0.8);
+        sizeY = Convert.ToInt32(Y * 0.8);
         st = Z;
         n0 = Convert.ToInt32(st * 0);
         end = Convert.ToInt32(st * 0.8);
         if (n0 < end)
         {
-            s3 = (Y - startX) / 2;
-            endY = Y - s3;
-            hx = (X - size) / 2;
-            endX = X - hx;
+            startY = (Y - sizeY) / 2;
+            endY = Y - startY;
+            startX = (X - sizeX) / 2;
+            endX = X - startX;
             for (f = n0; f < end; f++)
             {
                 pc = f * Y;
-                for (j = s3; j < endY; j++)
+                for (j = startY; j < endY; j++)
                 {
-                    for (i1 = hx; i1 < endX; i1++)
+                    for (i1 = startX; i1 < endX; i1++)
                     {
                         i = (pc + j) * X + i1;
                         wk[i] = input[i];
@@ -2832,7 +2819,6 @@ unsafe class Data3D
         int zmp;
         double ms;
         double xs;
-        void* mp;
 
         FData fd;
 
@@ -2906,8 +2892,7 @@ unsafe class Data3D
         fd.AGC(xm, SmplZ / (IntervalZ + 1), Span, Type, ZERO);
 
         fftr = (double*)Module1.calloc((uint)fd.GetFDataSize(), 8);
-        mp = Module1.calloc((uint)fd.GetFDataSize(), 8);
-        ffti = (double*)mp;
+        ffti = (double*)Module1.calloc((uint)fd.GetFDataSize(), 8);
         fd.MakeFData(xm, fftr, ffti);
 
         ms = (IntervalX + 1) * DX * 0.01;
