@@ -198,12 +198,12 @@ namespace Radar3D_Light
 		/// <summary>
 		/// Clean up any resources being used.
 		/// </summary>
-		protected  override void Dispose( bool A_0)
+		protected  override void Dispose( bool disposing)
 		{
-			// A_0 true means explicit disposal. The designer container, which also owns
+			// disposing true means explicit disposal. The designer container, which also owns
 			// timerDongle, is disposed first, and the base disposal sits in finally so it still
 			// runs if that throws.
-			if (A_0)
+			if (disposing)
 			{
 				try
 				{
@@ -1160,7 +1160,7 @@ namespace Radar3D_Light
 			IntPtr wparam = m.WParam;
 			// wParam 7 is the notification that the set of attached devices has changed. Every
 			// other device-change message goes straight to base.WndProc.
-			if( wparam.ToInt32() == (int)7 )
+			if( wparam.ToInt32() == 7 )
 			{
 				// Each check uses a fresh HKey, which is disposed below when it implements
 				// IDisposable.
@@ -1243,7 +1243,7 @@ namespace Radar3D_Light
 			mDpiX = gr.DpiX;
 			mDpiY = gr.DpiY;
 
-			if( bmp != null ) ((IDisposable)bmp).Dispose();		
+			if( bmp != null ) bmp.Dispose();		
 			
 			// data3D must exist before the key check, because the warning text comes from
 			// data3D.GetMessage.
@@ -1341,15 +1341,12 @@ namespace Radar3D_Light
 			barEr.Maximum = Convert.ToInt32(data3D.GetErMax() * 10.0);
 
 			// バー値変更
-			int d = barViewTop.Value;
-			tbViewTop.Text = d.ToString();
-			int c = barViewWidth.Value;
-			tbViewWidth.Text = c.ToString();
+			tbViewTop.Text = barViewTop.Value.ToString();
+			tbViewWidth.Text = barViewWidth.Value.ToString();
 			// barSens runs 0..7 but is shown shifted by 2 with an explicit sign, so the label
 			// reads -2..+5. For example, value 2 shows 0, value 4 shows +2 and value 0 shows -2.
 			tbSens.Text = string.Format("{0:+0;-0;0}", (barSens.Value - 2));
-			int b = barCoreSize.Value;
-			tbCoreSize.Text = b.ToString();
+			tbCoreSize.Text = barCoreSize.Value.ToString();
 		}
 		
 		/// <summary>
@@ -1395,18 +1392,15 @@ namespace Radar3D_Light
 			Point cp = new System.Drawing.Point();
 			int x, y;
 			double f0, f1;
-			int Height;
+			int viewHeight;
 			Point b = new Point();
 
-			int ctrlClientWidth = GetCtrlWidth( this.Width );			
-		    int ctrlClientHeight = GetCtrlHeight( this.Height );			
 			// The next line sets x to half the width left after A's left edge, two 20-unit
 			// margins, the X section and the Y scale, because views A and B sit side by side at
 			// equal width.
 			int barWidth = GetCtrlWidth(20);
 		    // pb3DViewA　Width、　Height 設定
 			x = (ClientSize.Width - pb3DViewA.Location.X - barWidth * 2 - pb2DViewX.Width - pbScaleY.Width) / 2;
-			int barHeight = GetCtrlHeight(20);
 			// y is the height left below A's top after the Y section and the X scale strip.
 			y = ClientSize.Height - pb3DViewA.Location.Y - pb2DViewY.Height - pbScaleX.Height;
 	
@@ -1428,9 +1422,9 @@ namespace Radar3D_Light
 			} else {
 				x = Convert.ToInt32((double)y / f0);
 			}
-			Height = y;
+			viewHeight = y;
 			pb3DViewA.Width = x;
-			pb3DViewA.Height = Height;
+			pb3DViewA.Height = viewHeight;
 
 			// pb2DViewX
 			b = pb3DViewA.Location;
@@ -1440,13 +1434,13 @@ namespace Radar3D_Light
 			cp.X = b.X + (x - 1);
 			pb2DViewX.Location = cp;
 			pb2DViewX.Width = GetCtrlWidth(100);				
-			pb2DViewX.Height = Height;
+			pb2DViewX.Height = viewHeight;
 
 			// pb2DViewY
 			cp = pb2DViewY.Location;
 			// y is reused as A's bottom row, so the Y section overlaps A's bottom border by one
 			// pixel.
-			y = Height - 1;
+			y = viewHeight - 1;
 			cp.Y = b.Y + y;
 			pb2DViewY.Location = cp;
 			pb2DViewY.Width = x;
@@ -1466,12 +1460,12 @@ namespace Radar3D_Light
 			cp = pbScaleY.Location;
 			// The Y scale sits right of the X section and starts 23 units above A. DrawScaleY
 			// places tick 0 at Height - 21 within the strip, so at 96 DPI tick 0 lands at A's top
-			// + Height - 4, near A's bottom row.
+			// + viewHeight - 4, near A's bottom row.
 			cp.X = b.X + (x - 1 + pb2DViewX.Width);
 			cp.Y = b.Y - GetCtrlHeight(23);
 			pbScaleY.Location = cp;
 			pbScaleY.Width = GetCtrlWidth(50);
-			pbScaleY.Height = GetCtrlHeight(40) + Height;
+			pbScaleY.Height = GetCtrlHeight(40) + viewHeight;
 
 			// pbScaleX
 			cp = pbScaleX.Location;
@@ -1479,7 +1473,7 @@ namespace Radar3D_Light
 			// strip's right end, so at 96 DPI tick 0 lands at A's left + x - 4, matching the
 			// mirrored curPosX, where 0 is the right edge.
 			cp.X = b.X - GetCtrlWidth(23);
-			// y now holds Height - 1, so the strip starts right below the Y section.
+			// y now holds viewHeight - 1, so the strip starts right below the Y section.
 			cp.Y = b.Y + ( y + pb2DViewY.Height);
 			pbScaleX.Location = cp;
 			pbScaleX.Width = GetCtrlWidth(40) + x;
@@ -1497,14 +1491,14 @@ namespace Radar3D_Light
 			cp.X = lbViewB.Location.X;
 			pb3DViewB.Location = cp;
 			pb3DViewB.Width = x;
-			pb3DViewB.Height = Height;
+			pb3DViewB.Height = viewHeight;
 
 			// pbColorBar
 			cp = pbColorBar.Location;
 			cp.X = pb3DViewB.Location.X;
 			// The colour bar sits 6 px below B with B's width, so DrawColorBar spreads its 16
 			// blocks across B.
-			cp.Y = Height + pb3DViewB.Location.Y + 6;
+			cp.Y = viewHeight + pb3DViewB.Location.Y + 6;
 			pbColorBar.Location = cp;
 			pbColorBar.Width = x;
 
@@ -1743,8 +1737,7 @@ namespace Radar3D_Light
 			if( barCoreSize.Value > barCoreSize.Minimum )
 			{
 				barCoreSize.Value = barCoreSize.Value - 1;
-				int d = barCoreSize.Value;
-				tbCoreSize.Text = d.ToString();		
+				tbCoreSize.Text = barCoreSize.Value.ToString();		
 				tbCoreSize.Refresh();
 				SetCurPos();
 			}
@@ -1761,8 +1754,7 @@ namespace Radar3D_Light
 			if( barCoreSize.Value < barCoreSize.Maximum )
 			{
 				barCoreSize.Value = barCoreSize.Value + 1;
-				int d = barCoreSize.Value;
-				tbCoreSize.Text = d.ToString();		
+				tbCoreSize.Text = barCoreSize.Value.ToString();		
 				tbCoreSize.Refresh();
 				SetCurPos();
 			}		
@@ -1919,9 +1911,8 @@ namespace Radar3D_Light
 				// last level. For example, d=15 with top=18 gives top 14 and width 1.
 				barViewWidth.Value = 1;
 				barViewWidth.Maximum = 1;
-				int v = d - 1;
-				barViewTop.Value = v;
-				barViewTop.Maximum = v;
+				barViewTop.Value = d - 1;
+				barViewTop.Maximum = d - 1;
 			} else {
 				// If the top fits but the window runs past the depth, the width shrinks to what is
 				// left. For example, d=25, top=10 and width 20 give width 15, width max 15 and top
@@ -1932,19 +1923,16 @@ namespace Radar3D_Light
 			}
 
 			// バー値変更
-			int c = barViewTop.Value;
-			tbViewTop.Text = c.ToString();
+			tbViewTop.Text = barViewTop.Value.ToString();
 			tbViewTop.Refresh();
-			int e = barViewWidth.Value;
-			tbViewWidth.Text = e.ToString();
+			tbViewWidth.Text = barViewWidth.Value.ToString();
 			tbViewWidth.Refresh();
 			
 			// Redraws with the refit window. tbEr turns black because the bar and the applied
 			// value now agree.
 			SetCurPos();
 
-			Color color = System.Drawing.Color.Black;
-			this.tbEr.ForeColor = color;
+			this.tbEr.ForeColor = System.Drawing.Color.Black;
 		}
 
 		/// <summary>
@@ -2012,9 +2000,7 @@ namespace Radar3D_Light
 						}	
 
 
-						data3D = null;
-						Data3D new_data3D = new Data3D();
-						data3D = new_data3D;
+						data3D = new Data3D();
 
 						// ２次元データ読み込み実行前の初期設定
 						// 透過モードに設定する
@@ -3313,7 +3299,7 @@ namespace Radar3D_Light
 					imageScale = frameHeight / bmp.Height;
 				}
 				// 印刷
-				g.DrawImage(bmp, (float)50, (float)50, bmp.Width * imageScale, bmp.Height * imageScale);
+				g.DrawImage(bmp, 50f, 50f, bmp.Width * imageScale, bmp.Height * imageScale);
 				bmp.Dispose();
 				// Everything fits on one page.
 				e.HasMorePages = false;
@@ -3426,19 +3412,13 @@ namespace Radar3D_Light
 			{
 				// Cursor lines use the mirrored positions as the overlays do: red on A and white
 				// on B.
-				double lineRight = pb3DViewA.Width - 2;
-				double lineLeft = pb3DViewA.Width - 2;
-				g.DrawLine(r_pen, Convert.ToInt32((1 - curPosX) * lineLeft) + 25, 30, Convert.ToInt32((1 - curPosX) * lineRight) + 25, pb3DViewA.Height + 30);
-				double lineDown = pb3DViewA.Height - 2;
-				double lineUp = pb3DViewA.Height - 2;
-				g.DrawLine(r_pen, 25, Convert.ToInt32((1 - curPosY) * lineUp) + 30, pb3DViewA.Width + 25, Convert.ToInt32((1 - curPosY) * lineDown) + 30);
+				int lineX = Convert.ToInt32((1 - curPosX) * (pb3DViewA.Width - 2));
+				g.DrawLine(r_pen, lineX + 25, 30, lineX + 25, pb3DViewA.Height + 30);
+				int lineY = Convert.ToInt32((1 - curPosY) * (pb3DViewA.Height - 2));
+				g.DrawLine(r_pen, 25, lineY + 30, pb3DViewA.Width + 25, lineY + 30);
 
-				int lineRight2 = Convert.ToInt32((1 - curPosX) * (double)(pb3DViewA.Width - 2)) + pbScaleY.Width;
-				int lineLeft2 = Convert.ToInt32((1 - curPosX) * (double)(pb3DViewA.Width - 2)) + pbScaleY.Width;
-				g.DrawLine(w_pen, mig_w + pb3DViewA.Width + lineLeft2 + 33, 30, mig_w + pb3DViewA.Width + lineRight2 + 33, pb3DViewA.Height + 30);
-				double lineDown2 = pb3DViewA.Height - 2;
-				double lineUp2 = pb3DViewA.Height - 2;
-				g.DrawLine(w_pen, mig_w + pbScaleY.Width + pb3DViewA.Width + 33, Convert.ToInt32((1 - curPosY) * lineUp2) + 30, mig_w + pbScaleY.Width + pb3DViewA.Width + 33 + pb3DViewA.Width, Convert.ToInt32((1 - curPosY) * lineDown2) + 30);
+				g.DrawLine(w_pen, mig_w + pb3DViewA.Width + lineX + pbScaleY.Width + 33, 30, mig_w + pb3DViewA.Width + lineX + pbScaleY.Width + 33, pb3DViewA.Height + 30);
+				g.DrawLine(w_pen, mig_w + pbScaleY.Width + pb3DViewA.Width + 33, lineY + 30, mig_w + pbScaleY.Width + pb3DViewA.Width + 33 + pb3DViewA.Width, lineY + 30);
 			}
 
 			if(this.MenuViewCoreMark.Checked == true)
@@ -3549,9 +3529,7 @@ namespace Radar3D_Light
 					obj.Dispose();
 				}	
 
-				data3D = null;
-				Data3D new_data3D = new Data3D();
-				data3D = new_data3D;
+				data3D = new Data3D();
 
 				// ２次元データ読み込み実行前の初期設定
 				this.data3D.SetMode(0);	// 透過モードに設定する
