@@ -3157,7 +3157,7 @@ unsafe class Data3D
     /// STCデータ（float）を読み込み、変換してdouble形式で保存する
     /// </summary>
     /// <param name="len">読み込むデータ数</param>
-    public void DecelopReadSTC(int len)
+    public void DevelopReadSTC(int len)
     {
         int i;
         double[] ds, sd;
@@ -3227,7 +3227,7 @@ unsafe class Data3D
     /// STCデータ（double）を指定数だけ読み込む
     /// </summary>
     /// <param name="len">読み込むデータ数</param>
-    public void DecelopReadSTC2(int len)
+    public void DevelopReadSTC2(int len)
     {
         int i;
         double[] ds;

@@ -4214,16 +4214,16 @@ namespace Radar3D_Light
 
 		protected void readSTCToolStripMenuItem_Click(object sender, System.EventArgs e)
 		{
-			this.data3D.DecelopReadSTC(1024);
-			this.data3D.DecelopReadSTC(512);
-			this.data3D.DecelopReadSTC(143);
+			this.data3D.DevelopReadSTC(1024);
+			this.data3D.DevelopReadSTC(512);
+			this.data3D.DevelopReadSTC(143);
 		}
 
 		protected void readSTC2ToolStripMenuItem_Click(object sender, System.EventArgs e)
 		{
-			this.data3D.DecelopReadSTC2(1024);
-			this.data3D.DecelopReadSTC2(512);
-			this.data3D.DecelopReadSTC2(143);
+			this.data3D.DevelopReadSTC2(1024);
+			this.data3D.DevelopReadSTC2(512);
+			this.data3D.DevelopReadSTC2(143);
 		}
 
 		protected void timerDongle_Tick(object sender, System.EventArgs e)
